@@ -3,11 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public enum ActiveCanvas : byte
-{
-    Start = 0, Game
-}
-
 /// <summary>
 /// Drives level flow, difficulty scaling, high score and the start, restart and continue paths.
 /// </summary>

@@ -1,9 +1,10 @@
 /// <summary>
-/// Backed by byte, so the values run 0 to 2 in declared order.
+/// Backed by byte, so the values run 0 to 3 in declared order.
 /// </summary>
 public enum LevelStatus : byte
 {
     WaweStarted,
     WaweDone,
-    LastElementDone
+    LastElementDone,
+    Stopped
 }

@@ -3,7 +3,7 @@
 /// </summary>
 public enum SpawnType : byte
 {
-    SameSpawn,
+    Same,
     Increased,
     Randomly
 }

@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum SpawnType : byte
-{
-    Same = 0,
-    Increased,
-    Randomly
-}
-
-
 /// <summary>
 /// A byte casts straight to SpawnType, so values above 2 give undefined enum members.
 /// </summary>
