@@ -213,7 +213,8 @@ public class Game
             "HUD: alpha " + hud.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ", score " + Show(Manager.canvas_Game.GetComponent<canvas_InGame>().levelText.text),
             "game over: alpha " + gameOver.alpha.ToString("0.00", CultureInfo.InvariantCulture) + (gameOver.interactable ? ", interactable, " : ", ")
             + Show(yourScore.text) + ", " + Show(highScore.text) + ", continue " + (Buttons["continue"].Button.GetComponent<Button>().interactable ? "enabled" : "disabled"),
-            "music " + (music.isPlaying ? "on" : "off") + ", sound button shows " + Buttons["sound"].Button.GetComponent<Image>().sprite.name);
+            "music " + (music.isPlaying ? "on" : "off") + ", sound button shows " + Buttons["sound"].Button.GetComponent<Image>().sprite.name
+            + ", pop sound " + (Player.GetComponent<AudioSource>().isPlaying ? "played" : "not played"));
     }
 
     /// <summary>

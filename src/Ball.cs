@@ -41,7 +41,7 @@ public class Ball : MonoBehaviour
     public enum BallType : byte
     {
         /// <summary>
-        /// Half has two parts, T has three, Quart has four; the byte value plus one is the part
+        /// Half has two parts, T has three, Quart has four; the byte value plus two is the part
         /// count, which RandomlySpawn relies on.
         /// </summary>
         Half = 0, T, Quart

@@ -101,7 +101,7 @@ public class Wawe
         if (total <= 0)
         {
             // One element per ball part: two for Half, three for T, four for Quart.
-            total = (byte) Ball.Type + 1;
+            total = (byte) Ball.Type + 2;
         }
 
         for (int i = 0; i < total; i++)

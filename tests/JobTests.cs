@@ -267,6 +267,14 @@ public class JobTests
         Assert.Equal("Highest Score\n" + score, Text(game.Manager.highScoreTexts[0]));
     }
 
+    [Fact]
+    public void RandomWaveSendsOneElementPerPart()
+    {
+        Ball.Type = Ball.BallType.Quart;
+        Spawner.Colors = new Color32[4];
+        Assert.Equal(4, new Wawe(null, SpawnType.Randomly, 0).WaweElements.Count);
+    }
+
     [Theory]
     [InlineData(2, new[] { Ball.BallType.Half })]
     [InlineData(5, new[] { Ball.BallType.Half, Ball.BallType.T })]
