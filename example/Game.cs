@@ -214,7 +214,8 @@ public class Game
             "game over: alpha " + gameOver.alpha.ToString("0.00", CultureInfo.InvariantCulture) + (gameOver.interactable ? ", interactable, " : ", ")
             + Show(yourScore.text) + ", " + Show(highScore.text) + ", continue " + (Buttons["continue"].Button.GetComponent<Button>().interactable ? "enabled" : "disabled"),
             "music " + (music.isPlaying ? "on" : "off") + ", sound button shows " + Buttons["sound"].Button.GetComponent<Image>().sprite.name
-            + ", pop sound " + (Player.GetComponent<AudioSource>().isPlaying ? "played" : "not played"));
+            + ", pop sound " + (Player.GetComponent<AudioSource>().isPlaying ? "played" : "not played"),
+            "buttons: " + string.Join(", ", Buttons.Select(b => b.Key + " at " + Math.Round(b.Value.Button.transform.localScale.x * 100) + "%")));
     }
 
     /// <summary>
