@@ -124,7 +124,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>()
         {
@@ -281,7 +280,7 @@ namespace UnityEngine
             done = !routine.MoveNext();
             wait = routine.Current;
             frame = Engine.frame;
-            until = Time.time + (wait as WaitForSeconds)?.seconds ?? 0;
+            until = Time.time + ((wait as WaitForSeconds)?.seconds ?? 0);
         }
     }
 

@@ -59,6 +59,15 @@ public class JobTests
         return GameManager.isStarted && !game.Player.GetComponent<TouchControl>().Active;
     }
 
+    private static Game ScoreThenFail(string prefs = null)
+    {
+        var game = Launch(prefs);
+        game.Run("tap");
+        PlayUntil(game, () => game.Manager.POINT > 0);
+        PlayUntil(game, () => Failed(game), wrong: true);
+        return game;
+    }
+
     [Fact]
     public void StartScreenShowsHighScoreSpinsRefillsAndGlides()
     {
@@ -153,10 +162,7 @@ public class JobTests
     [Fact]
     public void WrongColourEndsTheRun()
     {
-        var game = Launch();
-        game.Run("tap");
-        PlayUntil(game, () => game.Manager.POINT > 0);
-        PlayUntil(game, () => Failed(game), wrong: true);
+        var game = ScoreThenFail();
         game.Run("wait 1");
         Assert.Equal("Your Score\n" + game.Manager.POINT, Text(game.Manager.yourScore));
         Assert.All(game.Manager.highScoreTexts, t => Assert.Equal("Highest Score\n" + game.Manager.POINT, Text(t)));
@@ -173,10 +179,7 @@ public class JobTests
     [Fact]
     public void RestartPlaysLevelOneFromZeroOnceTheScreenHasFadedIn()
     {
-        var game = Launch();
-        game.Run("tap");
-        PlayUntil(game, () => game.Manager.POINT > 0);
-        PlayUntil(game, () => Failed(game), wrong: true);
+        var game = ScoreThenFail();
         game.Run("down restart");
         game.Run("up restart");
         game.Run("wait 1");
@@ -257,10 +260,7 @@ public class JobTests
     public void HighScoreIsKeptForTheNextLaunch()
     {
         string prefs = Path.GetTempFileName();
-        var game = Launch(prefs);
-        game.Run("tap");
-        PlayUntil(game, () => game.Manager.POINT > 0);
-        PlayUntil(game, () => Failed(game), wrong: true);
+        var game = ScoreThenFail(prefs);
         uint score = game.Manager.POINT;
 
         game = Launch(prefs);
