@@ -125,7 +125,7 @@ public class Game
         GameObject.FindGameObjectsWithTag("element")
             .Select(e => (e.GetComponent<SpriteRenderer>().color, AngleOf(e.transform.position), e.transform.position.magnitude));
 
-    public static float AngleOf(Vector3 v)
+    private static float AngleOf(Vector3 v)
     {
         return (float) ((Math.Atan2(v.y, v.x) * 180 / Math.PI + 360) % 360);
     }
@@ -142,8 +142,8 @@ public class Game
             Touch(TouchPhase.Began, ScreenCentre);
             Touch(TouchPhase.Ended, ScreenCentre);
         }
-        else if (command == "drag" && words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
-                 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+        else if (command == "drag" && words.Length == 3 && Parse(words[1], out float dx)
+                 && Parse(words[2], out float dy))
         {
             Touch(TouchPhase.Began, ScreenCentre);
             for (int step = 1; step <= 4; step++)
@@ -177,7 +177,7 @@ public class Game
                 click();
             }
         }
-        else if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        else if (command == "wait" && words.Length == 2 && Parse(words[1], out float seconds))
         {
             Wait(seconds);
         }
@@ -189,7 +189,7 @@ public class Game
         return Screen();
     }
 
-    public void Wait(float seconds)
+    private void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds / Time.deltaTime); i++)
         {
@@ -201,17 +201,17 @@ public class Game
     {
         var start = Manager.canvas_Start.activeSelf
             ? "start screen: " + Show(Manager.highScoreTexts[0].GetComponent<TextMeshProUGUI>().text) + ", ready text at "
-              + Manager.text_ReadyToStart.transform.localScale.y.ToString("0.00", CultureInfo.InvariantCulture)
+              + Number(Manager.text_ReadyToStart.transform.localScale.y)
             : "start screen: gone";
-        var elements = Elements.Select(e => Hex(e.Color) + " at " + Degrees(e.Angle) + ", " + e.Distance.ToString("0.00", CultureInfo.InvariantCulture) + " away");
+        var elements = Elements.Select(e => Hex(e.Color) + " at " + Degrees(e.Angle) + ", " + Number(e.Distance) + " away");
         return string.Join(Environment.NewLine,
-            "time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s, level " + GameManager.Level + ", score " + Manager.POINT,
+            "time " + Number(Time.time) + " s, level " + GameManager.Level + ", score " + Manager.POINT,
             "ball " + Ball.Type + ", turned " + Degrees(Player.transform.eulerAngles.z) + ": "
             + string.Join(", ", Parts.Select(p => Hex(p.Color) + " faces " + Degrees(p.Angle))),
             "elements: " + (elements.Any() ? string.Join("; ", elements) : "none"),
             start,
-            "HUD: alpha " + hud.alpha.ToString("0.00", CultureInfo.InvariantCulture) + ", score " + Show(Manager.canvas_Game.GetComponent<canvas_InGame>().levelText.text),
-            "game over: alpha " + gameOver.alpha.ToString("0.00", CultureInfo.InvariantCulture) + (gameOver.interactable ? ", interactable, " : ", ")
+            "HUD: alpha " + Number(hud.alpha) + ", score " + Show(Manager.canvas_Game.GetComponent<canvas_InGame>().levelText.text),
+            "game over: alpha " + Number(gameOver.alpha) + (gameOver.interactable ? ", interactable, " : ", ")
             + Show(yourScore.text) + ", " + Show(highScore.text) + ", continue " + (Buttons["continue"].Button.GetComponent<Button>().interactable ? "enabled" : "disabled"),
             "music " + (music.isPlaying ? "on" : "off") + ", sound button shows " + Buttons["sound"].Button.GetComponent<Image>().sprite.name
             + ", pop sound " + (Player.GetComponent<AudioSource>().isPlaying ? "played" : "not played"),
@@ -244,6 +244,16 @@ public class Game
     private static string Hex(Color32 c)
     {
         return "#" + c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+    }
+
+    private static bool Parse(string word, out float value)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+    }
+
+    private static string Number(float value)
+    {
+        return value.ToString("0.00", CultureInfo.InvariantCulture);
     }
 
     private static string Degrees(float angle)
