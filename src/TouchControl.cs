@@ -12,7 +12,7 @@ public class TouchControl : MonoBehaviour
     /// <summary>
     /// Only the first touch is read.
     /// </summary>
-    private void FixedUpdate()
+    private void Update()
     {
         if (!Active)
         {

@@ -40,10 +40,10 @@ public class JobTests
         {
             game.Run("wait 0.1");
             var near = game.Elements.Where(e => e.Distance < 2.5f).OrderBy(e => e.Distance).ToList();
-            if (near.Count > 0 && GameManager.isStarted)
+            if (near.Count > 0 && near[0].Distance > 1 && GameManager.isStarted)
             {
                 var part = game.Parts.First(p => (p.Color == near[0].Color) != wrong);
-                if (Gap(part.Angle, near[0].Angle) > 30)
+                if (Gap(part.Angle, near[0].Angle) > 15)
                 {
                     float turn = (game.Player.transform.eulerAngles.z + near[0].Angle - part.Angle + 720) % 360;
                     game.Run("drag " + (turn / 0.7f).ToString(CultureInfo.InvariantCulture) + " 0");
@@ -129,6 +129,7 @@ public class JobTests
         var game = Launch();
         game.Run("tap");
         game.Run("wait 1");
+        Assert.Equal(0, game.Player.transform.eulerAngles.z, 2);
         game.Run("drag 60 40");
         Assert.Equal(70, game.Player.transform.eulerAngles.z, 2);
         Assert.Contains(game.Parts, p => Gap(p.Angle, 250) < 0.1f);
