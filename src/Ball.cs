@@ -53,7 +53,7 @@ public class Ball : MonoBehaviour
         // ball.
         Type = ballType;
 
-        if ((byte) ballType == (byte) BallType.Half)
+        if (ballType == BallType.Half)
         {
             FillHalf(BallPartPositions.HalfLeft);
             FillHalf(BallPartPositions.HalfRight);

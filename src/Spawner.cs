@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Quaternion = UnityEngine.Quaternion;
-using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Builds each level from random waves and spawns elements at four corner areas that rotate with
@@ -59,7 +57,7 @@ public class Spawner : MonoBehaviour
 
         activeBall = GameObject.FindGameObjectWithTag("Player").GetComponent<Ball>();
 
-        if ((byte) Ball.Type == (byte) Ball.BallType.Half)
+        if (Ball.Type == Ball.BallType.Half)
         {
             Colors[0] = Ball.colorPalette[activeBall.selectedColorsIds[0]];
             Colors[1] = Ball.colorPalette[activeBall.selectedColorsIds[1]];
@@ -102,7 +100,7 @@ public class Spawner : MonoBehaviour
         int wawesCount = (Wawes.Count - 1);
         for (int i = 0; i < Wawes.Count; i++)
         {
-            coroutineTwo = StartWawe(Wawes[i], wawesCount == i ? true : false);
+            coroutineTwo = StartWawe(Wawes[i], wawesCount == i);
             yield return StartCoroutine(coroutineTwo);
             // The finishing pause also runs after the final wave, so WaweDone is set only after
             // it.
@@ -130,7 +128,7 @@ public class Spawner : MonoBehaviour
         for (int repeat = 0; repeat <= wawe.RepeatCount; repeat++)
         {
             // Only the final pass of the final wave may flag its last element.
-            bool lastWawe = ((repeat == wawe.RepeatCount) && last) ? true : false;
+            bool lastWawe = repeat == wawe.RepeatCount && last;
 
             int totalElement = (wawe.WaweElements.Count - 1);
             for (int elID = 0; elID < wawe.WaweElements.Count; elID++)

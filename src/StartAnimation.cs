@@ -64,7 +64,7 @@ public class StartAnimation : MonoBehaviour
         while (true)
         {
             // One refill happens even on the pass that starts the game.
-            GetComponent<Ball>().ReFill((Ball.BallType) (byte) Random.Range(0, 3));
+            GetComponent<Ball>().ReFill((Ball.BallType) Random.Range(0, 3));
 
             if (!ReFill)
             {

@@ -27,7 +27,7 @@ public class Wawe
 
     private void CreateWawe()
     {
-        if ((byte) Type == (byte) SpawnType.Same)
+        if (Type == SpawnType.Same)
         {
             SameSpawn();
         }
@@ -44,9 +44,9 @@ public class Wawe
     public void SameSpawn(bool inSpawner = true)
     {
         // The argument is always overwritten, so callers cannot choose the spawn mode.
-        inSpawner = Random.Range(0, 2) == 1 ? true : false;
+        inSpawner = Random.Range(0, 2) == 1;
 
-        if ((byte) Ball.Type == (byte) Ball.BallType.Half)
+        if (Ball.Type == Ball.BallType.Half)
         {
             // The two halves always use opposite corners: 0 pairs with 3, 1 with 2.
             int type = Random.Range(0, 2);
@@ -75,7 +75,7 @@ public class Wawe
         // Pos is drawn from 0 to 2, so corner 3 is never used here and all elements share one
         // corner.
         int type = Random.Range(0, 3);
-        if ((byte) Ball.Type == (byte) Ball.BallType.Half)
+        if (Ball.Type == Ball.BallType.Half)
         {
             WaweElements.Add(new WaweElement(type, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
             WaweElements.Add(new WaweElement(type, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
@@ -107,7 +107,7 @@ public class Wawe
         for (int i = 0; i < total; i++)
         {
             int type = Random.Range(0, 3);
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[i], Random.Range(0, 2) == 1 ? true : false,
+            WaweElements.Add(new WaweElement(type, Spawner.Colors[i], Random.Range(0, 2) == 1,
                 GameManager.IncreasedElementsWaiting * 1.5f));
         }
     }
@@ -133,6 +133,6 @@ public class WaweElement
         this.inParent = inParent;
         WaitTime = waitTime;
         // Only a positive wait triggers a pause after spawning.
-        WaitType = waitTime > 0 ? true : false;
+        WaitType = waitTime > 0;
     }
 }
