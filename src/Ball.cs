@@ -81,22 +81,22 @@ public class Ball : MonoBehaviour
     {
         var color = SelectColor();
 
-        GameObject game =
+        GameObject part =
             Instantiate(HalfPart, transform.GetChild((byte) position).transform, false);
-        game.GetComponent<SpriteRenderer>().color = color;
+        part.GetComponent<SpriteRenderer>().color = color;
 
-        instantiatedParts.Add(game);
+        instantiatedParts.Add(part);
     }
 
     private void FillQuarter(BallPartPositions position)
     {
         var color = SelectColor();
 
-        GameObject game =
+        GameObject part =
             Instantiate(QuarterPart, transform.GetChild((byte) position).transform, false);
-        game.GetComponent<SpriteRenderer>().color = color;
+        part.GetComponent<SpriteRenderer>().color = color;
 
-        instantiatedParts.Add(game);
+        instantiatedParts.Add(part);
     }
 
     //RETURNS COLOR

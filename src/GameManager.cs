@@ -248,9 +248,9 @@ public class GameManager : MonoBehaviour
         Spawner.GetComponent<Rotator>().SpawnerRotate = 0;
         Player.GetComponent<TouchControl>().Active = false;
 
-        GameObject[] ff = GameObject.FindGameObjectsWithTag("element");
+        GameObject[] elements = GameObject.FindGameObjectsWithTag("element");
 
-        foreach (var obj in ff)
+        foreach (var obj in elements)
         {
             Destroy(obj);
         }

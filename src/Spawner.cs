@@ -97,10 +97,10 @@ public class Spawner : MonoBehaviour
         gameManager.levelStatus = LevelStatus.WaweStarted;
 
         // Index of the final wave; only it may mark an element as last of the level.
-        int wawesCount = (Wawes.Count - 1);
+        int lastWaweIndex = Wawes.Count - 1;
         for (int i = 0; i < Wawes.Count; i++)
         {
-            coroutineTwo = StartWawe(Wawes[i], wawesCount == i);
+            coroutineTwo = StartWawe(Wawes[i], lastWaweIndex == i);
             yield return StartCoroutine(coroutineTwo);
             // The finishing pause also runs after the final wave, so WaweDone is set only after
             // it.
@@ -130,7 +130,7 @@ public class Spawner : MonoBehaviour
             // Only the final pass of the final wave may flag its last element.
             bool lastWawe = repeat == wawe.RepeatCount && last;
 
-            int totalElement = (wawe.WaweElements.Count - 1);
+            int lastElementIndex = wawe.WaweElements.Count - 1;
             for (int elID = 0; elID < wawe.WaweElements.Count; elID++)
             {
                 //SPAWN ON PARENT OR EMPTY SPACE
@@ -143,7 +143,7 @@ public class Spawner : MonoBehaviour
 
                     obj.GetComponent<SpriteRenderer>().color = wawe.WaweElements[elID].Color;
 
-                    if (lastWawe && elID == totalElement)
+                    if (lastWawe && elID == lastElementIndex)
                     {
                         obj.GetComponent<Element>().LastOfLevel = true;
                     }
@@ -153,11 +153,11 @@ public class Spawner : MonoBehaviour
                     Vector3 pos = new Vector3(SpawnAreas[wawe.WaweElements[elID].Pos].transform.position.x,
                         SpawnAreas[wawe.WaweElements[elID].Pos].transform.position.y, 0);
                     // Unparented elements keep a fixed world start point.
-                    GameObject obj1 = Instantiate(prefab_smallBall, pos, Quaternion.identity);
-                    obj1.GetComponent<SpriteRenderer>().color = wawe.WaweElements[elID].Color;
-                    if (lastWawe && elID == totalElement)
+                    GameObject obj = Instantiate(prefab_smallBall, pos, Quaternion.identity);
+                    obj.GetComponent<SpriteRenderer>().color = wawe.WaweElements[elID].Color;
+                    if (lastWawe && elID == lastElementIndex)
                     {
-                        obj1.GetComponent<Element>().LastOfLevel = true;
+                        obj.GetComponent<Element>().LastOfLevel = true;
                     }
                 }
 

@@ -22,7 +22,7 @@ public class TextScaler : MonoBehaviour
     {
         if (doIt)
         {
-            doIT();
+            Toggle();
         }
 
         // While the game runs, the text is shrunk every frame and kept at zero height.
@@ -42,7 +42,7 @@ public class TextScaler : MonoBehaviour
     /// <summary>
     /// Toggles between shown and hidden, one 0.049 step per frame, about 21 frames.
     /// </summary>
-    void doIT()
+    void Toggle()
     {
         if (small)
         {

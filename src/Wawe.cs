@@ -49,10 +49,10 @@ public class Wawe
         if (Ball.Type == Ball.BallType.Half)
         {
             // The two halves always use opposite corners: 0 pairs with 3, 1 with 2.
-            int type = Random.Range(0, 2);
+            int pos = Random.Range(0, 2);
 
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[0], inSpawner, 0));
-            WaweElements.Add(new WaweElement(type == 0 ? 3 : 2, Spawner.Colors[1], inSpawner, 0));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[0], inSpawner, 0));
+            WaweElements.Add(new WaweElement(pos == 0 ? 3 : 2, Spawner.Colors[1], inSpawner, 0));
         }
         else if (Ball.Type == Ball.BallType.T)
         {
@@ -74,25 +74,25 @@ public class Wawe
     {
         // Pos is drawn from 0 to 2, so corner 3 is never used here and all elements share one
         // corner.
-        int type = Random.Range(0, 3);
+        int pos = Random.Range(0, 3);
         if (Ball.Type == Ball.BallType.Half)
         {
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
         }
         else if (Ball.Type == Ball.BallType.T)
         {
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[2], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[2], false, GameManager.IncreasedElementsWaiting));
         }
         else
         {
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[0], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[1], false, GameManager.IncreasedElementsWaiting));
             // Colours 3 and 2 are swapped in order relative to the other branches.
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[3], false, GameManager.IncreasedElementsWaiting));
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[2], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[3], false, GameManager.IncreasedElementsWaiting));
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[2], false, GameManager.IncreasedElementsWaiting));
         }
     }
 
@@ -106,8 +106,8 @@ public class Wawe
 
         for (int i = 0; i < total; i++)
         {
-            int type = Random.Range(0, 3);
-            WaweElements.Add(new WaweElement(type, Spawner.Colors[i], Random.Range(0, 2) == 1,
+            int pos = Random.Range(0, 3);
+            WaweElements.Add(new WaweElement(pos, Spawner.Colors[i], Random.Range(0, 2) == 1,
                 GameManager.IncreasedElementsWaiting * 1.5f));
         }
     }
